@@ -10,6 +10,7 @@ public class FBUserUI : MonoBehaviour {
     void Start () {
         LoadFBUserInfoFromCache();
         MyFacebookUtil.getInstance().OnLoginSuccess += OnLoginSuccess;
+        m_BtnLogin.onClick.AddListener(OnClickLogin);
     }
 
     private void OnDestroy() {

@@ -125,6 +125,7 @@ public class MyAdsManager : MonoBehaviour {
 	private void InitAds(){
 		AdmobController.getInstance().InitAds();
 		AudienceNetworkController.getInstance().InitAds();
+		InitUnityAds();
 		CheckReloadBanner();
 	}
 	

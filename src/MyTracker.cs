@@ -58,7 +58,7 @@ public class MyTracker : MonoBehaviour {
 	    });
   	}
 	
-	public void TrackEvent(string eventName, string paramsName, float paramsValue){
+	public void TrackEvent(string eventName, string paramsName, float paramsValue = 1){
 		if(!firebaseInitialized){
 			return;
 		}

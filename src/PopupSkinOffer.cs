@@ -50,7 +50,7 @@ public class PopupSkinOffer : MonoBehaviour
     {
         if (instance == null)
         {
-            GameObject popup_ref = Resources.Load("Prefabs/UI/PopupSkinOffer") as GameObject;
+            GameObject popup_ref = Instantiate(Resources.Load("Prefabs/UI/PopupSkinOffer") as GameObject);
             instance = popup_ref.GetComponent<PopupSkinOffer>();
         }
         return instance;

@@ -1,0 +1,3 @@
+public interface IOnSkinChoose {
+	void OnSkinChoose(ItemSkinController item);
+}
