@@ -105,6 +105,9 @@ namespace UnityEngine
                 m_Transform = t;
                 return t;
             }
+            // As in the engine, the components a type requires come with it.
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+                if (GetComponent(r.type) == null) AddComponent(r.type);
             c = (Component)Cloner.Create(type);
             c.m_GameObject = this;
             components.Add(c);
