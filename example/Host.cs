@@ -75,7 +75,8 @@ public sealed class Host : IDisposable
             case "quit": return "bye";
             default: return "unknown command '" + line.Trim() + "'; commands: " + Commands;
         }
-        Engine.Flush();
+        // Input arrives within a frame; the frame then runs to its end.
+        Engine.Step();
         return result;
     }
 

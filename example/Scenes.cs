@@ -33,6 +33,8 @@ static class Scenes
         sound.gameObject.AddComponent<AudioSource>();
         Fill(sound);
         Add<ImageUploader>("ImageUploader");
+        // The message popup lives across scenes from the start, so its first message isn't reset by its Start.
+        Object.Instantiate(Resources.Load<GameObject>("Prefabs/UI/MyPopup")).name = "MyPopup";
         Label("LbLoading", Canvas(), "LOADING...");
         Add<SceneSplash>("SceneSplash");
     }
