@@ -59,24 +59,23 @@ public sealed class Host : IDisposable
         string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return "";
         string arg = words.Length > 1 ? words[1].Trim() : "";
-        string result;
+        string result = null;
+        // Input arrives within a frame, after the frame's Start calls; the frame then runs to its end.
         switch (words[0])
         {
             case "wait":
                 float seconds = float.Parse(arg, CultureInfo.InvariantCulture);
                 Engine.Run(seconds);
                 return "waited " + seconds.ToString(CultureInfo.InvariantCulture) + " s";
-            case "tap": result = Tap(); break;
-            case "click": result = Click(arg); break;
-            case "drag": result = Drag(float.Parse(arg, CultureInfo.InvariantCulture)); break;
-            case "dunk": result = Dunk(float.Parse(arg, CultureInfo.InvariantCulture)); break;
-            case "bound": result = Bound(arg); break;
+            case "tap": Engine.Step(() => result = Tap()); break;
+            case "click": Engine.Step(() => result = Click(arg)); break;
+            case "drag": Engine.Step(() => result = Drag(float.Parse(arg, CultureInfo.InvariantCulture))); break;
+            case "dunk": Engine.Step(() => result = Dunk(float.Parse(arg, CultureInfo.InvariantCulture))); break;
+            case "bound": Engine.Step(() => result = Bound(arg)); break;
             case "screen": return Describe();
             case "quit": return "bye";
             default: return "unknown command '" + line.Trim() + "'; commands: " + Commands;
         }
-        // Input arrives within a frame; the frame then runs to its end.
-        Engine.Step();
         return result;
     }
 

@@ -211,6 +211,7 @@ public class MyPopup : MonoBehaviour
 
     private void AnimShow()
     {
+        this.CancelInvoke("AnimHideComplete");
         m_PopupBG.gameObject.SetActive(true);
         iTween.FadeTo(m_PopupBG.gameObject, 0f, 0f);
         iTween.FadeTo(m_PopupBG.gameObject, 200f / 255, 0.5f);

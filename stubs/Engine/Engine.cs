@@ -111,7 +111,9 @@ namespace UnityEngine
             for (int i = 0; i < frames; i++) Step();
         }
 
-        public static void Step()
+        // One frame; input, when given, is delivered after the frame's Start calls, as the engine's
+        // event system does in its Update.
+        public static void Step(Action input = null)
         {
             time += FrameTime;
             frameCount++;
@@ -124,6 +126,7 @@ namespace UnityEngine
                 if (r is IEnumerator) StartCoroutine(mb, (IEnumerator)r, null);
             }
             foreach (MonoBehaviour mb in live) if (mb.started && Runs(mb)) CallMessage(mb, "FixedUpdate", null);
+            if (input != null) Guard(input);
             foreach (MonoBehaviour mb in live) if (mb.started && Runs(mb)) CallMessage(mb, "Update", null);
             foreach (Timed t in invokes.ToArray())
             {
