@@ -73,6 +73,22 @@ public sealed class Game : IDisposable
     public string Log { get { return log.ToString(); } }
     public string Scene { get { return Engine.ActiveScene; } }
 
+    public static Dictionary<string, object> Prefs(params object[] pairs)
+    {
+        var d = new Dictionary<string, object>();
+        for (int i = 0; i < pairs.Length; i += 2) d[(string)pairs[i]] = pairs[i + 1];
+        return d;
+    }
+
+    // A player signed in on an earlier start: the game keeps the user in PlayerPrefs.
+    public static Dictionary<string, object> LoggedIn(params object[] more)
+    {
+        Dictionary<string, object> d = Prefs(more);
+        d["fb_id"] = "1000001";
+        d["fb_name"] = "Test Player";
+        return d;
+    }
+
     public static string ConfigFile(string baseConfig = null, string adConfig = null)
     {
         string path = Path.Combine(Path.GetTempPath(), "dunk-config-" + Guid.NewGuid().ToString("N") + ".json");

@@ -4,20 +4,11 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
-using UnityEngine.Purchasing;
 using Xunit;
+using static Game;
 
 public class JobTests
 {
-    static Dictionary<string, object> Prefs(params object[] pairs)
-    {
-        var d = new Dictionary<string, object>();
-        for (int i = 0; i < pairs.Length; i += 2) d[(string)pairs[i]] = pairs[i + 1];
-        return d;
-    }
-
-    static readonly Dictionary<string, object> LoggedIn = Prefs("fb_id", "1000001", "fb_name", "Test Player");
-
     [Fact]
     public void Start_FirstSessionGoesToTutorial_LaterOnesHome()
     {
@@ -201,7 +192,7 @@ public class JobTests
     [Fact]
     public void SkinScene_ChooseByTapOrDrag_UnlockByCoinsAfterServerWrite()
     {
-        var prefs = new Dictionary<string, object>(LoggedIn) { { "c", 600 } };
+        var prefs = LoggedIn("c", 600);
         using (var g = new Game(prefs: prefs))
         {
             g.Do("click BtnSkin", "wait 0.5");
@@ -224,22 +215,27 @@ public class JobTests
     }
 
     [Fact]
-    public void LeaderBoard_TopThreeAndList_MyRankOutsideList_SwitchBoards()
+    public void LeaderBoard_TopThreeAndList_PostedScoreInItsPlace_MyRankOutsideList_SwitchBoards()
     {
-        var prefs = new Dictionary<string, object>(LoggedIn) { { "best_0", 4 } };
-        using (var g = new Game(prefs: prefs))
+        using (var g = new Game(prefs: LoggedIn("best_0", 100)))
         {
             g.Do("click BtnRank", "wait 0.5");
             string screen = g.Screen;
             Assert.Contains("RankClassic/Top1/LbName \"Anna Berg\"", screen);
             Assert.Contains("RankClassic/Top3/LbScore \"180\"", screen);
-            Assert.Contains("RankClassic/LVRank/ItemRank(Clone)/LbName \"Ben Hughes\"", screen);
-            Assert.Contains("RankClassic/MyRank/RankTag/LbRank \"13\"", screen);
+            Assert.Matches("LVRank/ItemRank\\(Clone\\)/LbName \"Test Player\"\n.*LbScore \"100\"\n.*\n.*LbRank \"7\"", screen);
+            Assert.Contains("LVRank/ItemRank(Clone)/LbName \"Sara Cohen\"", screen);
+            Assert.DoesNotContain("MyRank", screen);
             Assert.DoesNotContain("BtnRankLoginFB", screen);
             g.Do("click BtnHanging");
             screen = g.Screen;
             Assert.Contains("RankHanging/Top2/LbName \"Maria Lopez\"", screen);
             Assert.DoesNotContain("RankClassic/", screen);
+        }
+        using (var g = new Game(prefs: LoggedIn("best_0", 4)))
+        {
+            g.Do("click BtnRank", "wait 0.5");
+            Assert.Contains("RankClassic/MyRank/RankTag/LbRank \"13\"", g.Screen);
         }
     }
 
@@ -321,7 +317,7 @@ public class JobTests
     [Fact]
     public void CloudData_CoinsAndSkinsWrittenAfterLogin_ReadBackAtHome()
     {
-        var prefs = new Dictionary<string, object>(LoggedIn) { { "unlock_ice", 1 } };
+        var prefs = LoggedIn("unlock_ice", 1);
         using (var g = new Game(prefs: prefs))
         {
             g.GameOver(8, 13, 13);
@@ -417,7 +413,7 @@ public class JobTests
     [Fact]
     public void Push_DeviceIdSaved_AndSubmittedWithLoggedInUser()
     {
-        using (var g = new Game(prefs: LoggedIn))
+        using (var g = new Game(prefs: LoggedIn()))
         {
             string id = PlayerPrefs.GetString("onesignal_user_id");
             Assert.Contains("[push] device subscribed as " + id, g.Log);

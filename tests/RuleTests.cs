@@ -5,24 +5,10 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
+using static Game;
 
 public class RuleTests
 {
-    static Dictionary<string, object> Prefs(params object[] pairs)
-    {
-        var d = new Dictionary<string, object>();
-        for (int i = 0; i < pairs.Length; i += 2) d[(string)pairs[i]] = pairs[i + 1];
-        return d;
-    }
-
-    static Dictionary<string, object> LoggedIn(params object[] more)
-    {
-        Dictionary<string, object> d = Prefs(more);
-        d["fb_id"] = "1000001";
-        d["fb_name"] = "Test Player";
-        return d;
-    }
-
     static readonly Dictionary<string, string> ServerDown = new Dictionary<string, string> { { "GAME_SERVER", "http://127.0.0.1:9" } };
 
     static string Bonus(Game g, string speed)
