@@ -171,12 +171,15 @@ public sealed class Host : IDisposable
                 sb.AppendFormat(CultureInfo.InvariantCulture, "\nworld: {0} at {1}", go.name, go.transform.position);
             if (go.CompareTag(GameTags.Ball) || go.GetComponent<BallShadow>() != null)
                 sb.AppendFormat(CultureInfo.InvariantCulture, "\nworld: {0} at {1}", go.name, go.transform.position);
+            BallController ball = go.GetComponent<BallController>();
+            if (ball != null && ball.m_BallSkin != null) sb.Append(" skin " + ball.m_BallSkin.m_SkinName);
             ParticleSystem particles = go.GetComponent<ParticleSystem>();
             if (particles != null && particles.isPlaying) sb.Append("\nworld: " + go.name + " playing");
             LightningBoltScript bolt = go.GetComponent<LightningBoltScript>();
             if (bolt != null && !bolt.ManualMode) sb.Append("\nworld: " + go.name + " striking");
             CameraControl shake = go.GetComponent<CameraControl>();
-            if (shake != null && shake.enabled) sb.Append("\nworld: camera shaking");
+            if (shake != null && (bool)typeof(CameraControl).GetField("_isShaking", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(shake))
+                sb.Append("\nworld: camera shaking");
             NetController net = go.GetComponent<NetController>();
             if (net != null) sb.Append("\nworld: net " + go.GetComponent<UnityEngine.Renderer>().material.name);
             RectTransform rect = go.GetComponent<CanvasHelper>() != null ? go.GetComponent<RectTransform>() : null;
