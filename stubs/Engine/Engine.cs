@@ -271,11 +271,6 @@ namespace UnityEngine
             invokes.RemoveAll(t => ReferenceEquals(t.owner, mb) && (name == null || t.name == name));
         }
 
-        internal static bool IsInvoking(MonoBehaviour mb, string name)
-        {
-            return invokes.Any(t => ReferenceEquals(t.owner, mb) && t.name == name);
-        }
-
         // ---- Coroutines: run at once to their first yield, then resumed each frame.
 
         internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string methodName)
@@ -371,7 +366,7 @@ namespace UnityEngine
 
         static GameObject Copy(GameObject source, Dictionary<Object, Object> map)
         {
-            var go = new GameObject(source.name, true);
+            var go = new GameObject(source.name);
             go.m_Tag = source.m_Tag;
             go.m_Active = source.m_Active;
             map[source] = go;
@@ -400,7 +395,7 @@ namespace UnityEngine
             for (Type t = from.GetType(); t != typeof(Object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 {
-                    if (f.IsInitOnly || !(f.IsPublic && !f.IsNotSerialized || f.IsDefined(typeof(SerializeField), false))) continue;
+                    if (f.IsInitOnly || !(f.IsPublic && (f.Attributes & FieldAttributes.NotSerialized) == 0 || f.IsDefined(typeof(SerializeField), false))) continue;
                     object v;
                     if (TryCopy(f.GetValue(from), f.FieldType, map, out v)) f.SetValue(to, v);
                 }

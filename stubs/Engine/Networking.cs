@@ -140,37 +140,30 @@ namespace UnityEngine.Networking
     public class DownloadHandler
     {
         internal byte[] bytes = new byte[0];
-        public byte[] data { get { return bytes; } }
         public string text { get { return Encoding.UTF8.GetString(bytes); } }
     }
 
-    public class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        public UnityWebRequest webRequest { get; internal set; }
-    }
+    public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
     public class UnityWebRequest : IDisposable
     {
         public string url { get; set; }
         WWWForm form;
-        public long responseCode { get; private set; }
         public bool isNetworkError { get; private set; }
         public bool isHttpError { get; private set; }
         public string error { get; private set; }
         public DownloadHandler downloadHandler { get; set; } = new DownloadHandler();
 
-        public static UnityWebRequest Get(string uri) { return new UnityWebRequest { url = uri }; }
         public static UnityWebRequest Post(string uri, WWWForm formData) { return new UnityWebRequest { url = uri, form = formData }; }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             Http.Answer a = Http.Send(url, form);
-            responseCode = a.status;
             downloadHandler.bytes = a.body;
             isNetworkError = a.networkError != null;
             isHttpError = !isNetworkError && a.status >= 400;
             error = a.networkError ?? (isHttpError ? "HTTP/1.1 " + a.status + " " + a.reason : null);
-            return new UnityWebRequestAsyncOperation { webRequest = this, isDone = true };
+            return new UnityWebRequestAsyncOperation { isDone = true };
         }
 
         public void Dispose() { }

@@ -62,14 +62,13 @@ namespace UnityEngine
         internal long order;
 
         public GameObject() : this("New Game Object") { }
-        public GameObject(string name) : this(name, true) { }
-        internal GameObject(string name, bool register)
+        public GameObject(string name)
         {
             this.name = name;
             m_Transform = new Transform();
             m_Transform.m_GameObject = this;
             components.Add(m_Transform);
-            if (register) Engine.Register(this);
+            Engine.Register(this);
         }
 
         public Transform transform { get { return m_Transform; } }
@@ -194,7 +193,6 @@ namespace UnityEngine
 
         public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
-        public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
         public Quaternion rotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
         public Vector3 position
         {
@@ -203,7 +201,6 @@ namespace UnityEngine
         }
         public Transform parent { get { return m_Parent; } set { SetParent(value); } }
         public Transform root { get { return m_Parent == null ? this : m_Parent.root; } }
-        public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
@@ -232,14 +229,12 @@ namespace UnityEngine
     {
         public Vector2 anchorMin = Vector2.zero;
         public Vector2 anchorMax = new Vector2(1, 1);
-        public Vector2 sizeDelta;
     }
 
     public class Behaviour : Component
     {
         [SerializeField] bool m_Enabled = true;
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-        public bool isActiveAndEnabled { get { return m_Enabled && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -249,7 +244,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
         public void CancelInvoke() { Engine.CancelInvokes(this, null); }
         public void CancelInvoke(string methodName) { Engine.CancelInvokes(this, methodName); }
-        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
