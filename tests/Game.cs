@@ -66,7 +66,8 @@ public sealed class Game : IDisposable
     public void GameOver(params int[] speeds)
     {
         Classic(speeds);
-        Do("wait 9.2", "wait 2.5");
+        TimeOut();
+        Do("wait 2.5");
     }
 
     public string Screen { get { return Host.Execute("screen"); } }

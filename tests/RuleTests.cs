@@ -45,7 +45,8 @@ public class RuleTests
         using (var g = new Game())
         {
             g.Classic(13, 13, 8, 13, 13);
-            g.Do("wait 9.2", "wait 1.5", "click BtnSaveCancel", "wait 2.5");
+            g.TimeOut();
+            g.Do("wait 1.5", "click BtnSaveCancel", "wait 2.5");
             Assert.Contains("LbReward \"90\"", g.Screen);
             Assert.Equal(90, PlayerPrefs.GetInt("c"));
         }
@@ -57,7 +58,8 @@ public class RuleTests
         using (var g = new Game(prefs: Prefs("c", 2000)))
         {
             g.Classic(13, 13, 13);
-            g.Do("wait 9.2", "wait 1.5", "click BtnSaveByCoin");
+            g.TimeOut();
+            g.Do("wait 1.5", "click BtnSaveByCoin");
             Assert.Equal(0, PlayerPrefs.GetInt("c"));
             Assert.Contains("UIMainGame/LbScore \"11\"", g.Screen);
             g.Do("dunk 8", "wait 9.2");
@@ -66,7 +68,8 @@ public class RuleTests
         using (var g = new Game())
         {
             g.Classic(13, 13, 13);
-            g.Do("wait 9.2", "wait 1.5", "click BtnSaveByCoin");
+            g.TimeOut();
+            g.Do("wait 1.5", "click BtnSaveByCoin");
             Assert.Contains("LbTitle \"REVIVE\"", g.Screen);
             g.Do("click BtnPopupCenter");
             Assert.Contains("UISecondChance/BtnSaveByAd [button]", g.Screen);
@@ -79,7 +82,8 @@ public class RuleTests
         using (var g = new Game())
         {
             g.Classic(13, 13, 13);
-            g.Do("wait 9.2", "wait 1.5", "click BtnSaveCancel");
+            g.TimeOut();
+            g.Do("wait 1.5", "click BtnSaveCancel");
             Assert.Contains("MainGameUI/UIGameOver", g.Screen);
             g.Do("wait 2.5", "click BtnReplay", "wait 1", "tap", "dunk 13", "wait 0.1", "dunk 13", "wait 0.1", "dunk 13", "wait 9.2", "wait 4");
             Assert.Matches("ImgSaveLife <ball_default> fill 0\\.4\\d", g.Screen);

@@ -311,10 +311,10 @@ namespace UnityEngine
 
         static void ResumeCoroutines(bool endOfFrame)
         {
+            StopInactiveCoroutines();
             foreach (Coroutine co in coroutines.ToArray())
             {
                 if (co.done) continue;
-                if (!co.owner || !co.owner.gameObject.activeInHierarchy) { co.done = true; coroutines.Remove(co); continue; }
                 object w = co.waitingOn;
                 if (w is WaitForEndOfFrame != endOfFrame) continue;
                 if (!endOfFrame && co.yieldedFrame >= frameCount) continue;
@@ -332,10 +332,11 @@ namespace UnityEngine
                 if (ReferenceEquals(co.owner, mb) && which(co)) { co.done = true; coroutines.Remove(co); }
         }
 
-        internal static void StopCoroutinesIn(GameObject go)
+        // Coroutines end with their object: when it is destroyed or deactivated.
+        internal static void StopInactiveCoroutines()
         {
             foreach (Coroutine co in coroutines.ToArray())
-                if (co.owner && !co.owner.gameObject.activeInHierarchy) { co.done = true; coroutines.Remove(co); }
+                if (!co.owner || !co.owner.gameObject.activeInHierarchy) { co.done = true; coroutines.Remove(co); }
         }
     }
 

@@ -87,7 +87,7 @@ namespace UnityEngine
             bool was = activeInHierarchy;
             m_Active = value;
             if (!was && activeInHierarchy) Engine.AwakeTree(this);
-            if (was && !activeInHierarchy) Engine.StopCoroutinesIn(this);
+            if (was && !activeInHierarchy) Engine.StopInactiveCoroutines();
         }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
