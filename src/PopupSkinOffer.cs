@@ -225,6 +225,7 @@ public class PopupSkinOffer : MonoBehaviour
                 MyPopup.getInstance().ShowPopupMsg("UNLOCK SKIN", "You need log in Facebook to unlock this skin !", "LATER", () =>
                 {
 					MyTracker.getInstance().TrackEvent("Skin_Offer_Login_Cancel", m_SkinOffer.m_SkinName, 1);
+                    MyPopup.getInstance().HidePopup();
                 }, "LOGIN", () =>
                 {
 					MyTracker.getInstance().TrackEvent("Skin_Offer_Login", m_SkinOffer.m_SkinName, 1);

@@ -62,11 +62,18 @@ public class SceneSkin : MyScene, IOnSkinChoose
         OnSkinChoose(m_CurrentSkinChoose);
         // A login reruns the same rebuild, so the item states and buttons reflect the signed-in
         // account.
-        MyFacebookUtil.getInstance().OnLoginSuccess += delegate (FBUserInfo obj)
-        {
-            LoadListSkins();
-            OnSkinChoose(m_CurrentSkinChoose);
-        };
+        MyFacebookUtil.getInstance().OnLoginSuccess += OnLoginFBSuccess;
+    }
+
+    private void OnDestroy()
+    {
+        MyFacebookUtil.getInstance().OnLoginSuccess -= OnLoginFBSuccess;
+    }
+
+    void OnLoginFBSuccess(FBUserInfo obj)
+    {
+        LoadListSkins();
+        OnSkinChoose(m_CurrentSkinChoose);
     }
 
     private void SetupScreenAndCamera()
