@@ -174,6 +174,9 @@ public class RuleTests
             g.Do("click BtnReplay", "click BtnOfferUnlockCoin");
             Assert.Contains("BtnPopupRight/LbBtnRight \"LOGIN\"", g.Screen);
             Assert.Equal(5000, PlayerPrefs.GetInt("c"));
+            g.Do("click BtnPopupLeft", "wait 1");
+            Assert.DoesNotContain("LbMsg", g.Screen);
+            Assert.Contains("ImgOfferSkin", g.Screen);
         }
     }
 
