@@ -301,7 +301,8 @@ public class JobTests
     {
         using (var g = new Game())
         {
-            g.Do("click BtnLogin", "wait 0.5");
+            // A visit to the skin scene first: its login handler goes with it.
+            g.Do("click BtnSkin", "wait 1", "click BtnClose", "wait 1.5", "click BtnLogin", "wait 0.5");
             Assert.Equal("1000001", PlayerPrefs.GetString("fb_id"));
             Assert.Equal("Test Player", PlayerPrefs.GetString("fb_name"));
             Assert.Equal(PlayerPrefs.GetString("onesignal_user_id"), g.Host.Server.PushKey("1000001"));
@@ -443,6 +444,12 @@ public class JobTests
             Assert.Contains("ShareLink Error: Not logged in", g.Log);
             g.Do("click BtnLogin", "wait 0.2", "click BtnShare");
             Assert.Contains("[facebook] share market://details/?id=slamdunk.basketball.game: post-1", g.Log);
+            // A second start on the same data folder keeps the sign-in.
+            int seen = g.Log.Length;
+            g.Start();
+            g.Do("click BtnShare");
+            Assert.Contains("OnInitCompleteCalled IsLoggedIn='True'", g.Log.Substring(seen));
+            Assert.Matches("share [^\n]*: post-\\d", g.Log.Substring(seen));
         }
     }
 

@@ -1,8 +1,12 @@
 // Stand-in for the Facebook sign-in SDK (Facebook.Unity): no service is reached. Login succeeds as
 // the user that GAME_FB_USER names ("id:name", default 1000001:Test Player), or fails with an error
 // when GAME_FB_LOGIN=fail; /me answers that user's name, the picture a blank texture, a share a post id.
+// As the SDK keeps its access token until a logout, a sign-in is remembered in facebook-token.txt in
+// the data folder (the user id, then the permissions, a line each) and FB.Init of a later start
+// restores it; a failed sign-in removes it.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 namespace Facebook.Unity
@@ -52,6 +56,7 @@ namespace Facebook.Unity
         public static string AppId { get { return "standin-app"; } }
         public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
+        static string TokenFile { get { return Path.Combine(Application.persistentDataPath, "facebook-token.txt"); } }
 
         static string[] User()
         {
@@ -63,6 +68,11 @@ namespace Facebook.Unity
         public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null, string authResponse = null)
         {
             IsInitialized = true;
+            if (File.Exists(TokenFile))
+            {
+                string[] lines = File.ReadAllLines(TokenFile);
+                AccessToken.CurrentAccessToken = new AccessToken { UserId = lines[0], Permissions = new List<string>(lines).GetRange(1, lines.Length - 1) };
+            }
             if (onInitComplete != null) onInitComplete();
         }
 
@@ -72,12 +82,17 @@ namespace Facebook.Unity
             if (Environment.GetEnvironmentVariable("GAME_FB_LOGIN") == "fail")
             {
                 AccessToken.CurrentAccessToken = null;
+                if (File.Exists(TokenFile)) File.Delete(TokenFile);
                 result.Error = "Login failed: the sign-in service refused the test user";
             }
             else
             {
                 AccessToken.CurrentAccessToken = new AccessToken { UserId = User()[0], Permissions = new List<string>(permissions) };
                 result.AccessToken = AccessToken.CurrentAccessToken;
+                Directory.CreateDirectory(Application.persistentDataPath);
+                var lines = new List<string> { User()[0] };
+                lines.AddRange(permissions);
+                File.WriteAllLines(TokenFile, lines);
             }
             Debug.Log("[facebook] login " + (result.Error == null ? "as " + User()[0] : "failed"));
             if (callback != null) callback(result);
