@@ -90,8 +90,8 @@ namespace Facebook.Unity
                 AccessToken.CurrentAccessToken = new AccessToken { UserId = User()[0], Permissions = new List<string>(permissions) };
                 result.AccessToken = AccessToken.CurrentAccessToken;
                 Directory.CreateDirectory(Application.persistentDataPath);
-                var lines = new List<string> { User()[0] };
-                lines.AddRange(permissions);
+                var lines = new List<string> { AccessToken.CurrentAccessToken.UserId };
+                lines.AddRange(AccessToken.CurrentAccessToken.Permissions);
                 File.WriteAllLines(TokenFile, lines);
             }
             Debug.Log("[facebook] login " + (result.Error == null ? "as " + User()[0] : "failed"));
