@@ -48,7 +48,7 @@ public class AdmobController : MonoBehaviour
     {
         if (instance == null)
         {
-            GameObject _instance = (GameObject)Instantiate(new GameObject());
+            GameObject _instance = new GameObject();
             _instance.name = "Admob";
             _instance.AddComponent<AdmobController>();
             instance = _instance.GetComponent<AdmobController>();
@@ -62,9 +62,15 @@ public class AdmobController : MonoBehaviour
     {
         isLoadedBanner = false;
 
+#if UNITY_IOS
+        banner_id = iosBanner_Default;
+        interstitial_id = iosInterstitial_Default;
+        video_id = iosRewardedVideo_Default;
+#else
         banner_id = androidBanner_Default;
         interstitial_id = androidInterstitial_Default;
         video_id = androidRewardedVideo_Default;
+#endif
     }
 
     public void InitAds() {
@@ -252,6 +258,7 @@ public class AdmobController : MonoBehaviour
 
         if (m_OnVideoFinish != null) {
             m_OnVideoFinish(false);
+            m_OnVideoFinish = null;
         }
     }
 
@@ -270,6 +277,7 @@ public class AdmobController : MonoBehaviour
         Debug.Log("Admob HandleRewardBasedVideoClosed event received");
         if (m_OnVideoFinish != null) {
             m_OnVideoFinish(false);
+            m_OnVideoFinish = null;
         }
     }
 
@@ -280,6 +288,7 @@ public class AdmobController : MonoBehaviour
         Debug.Log("HandleRewardBasedVideoRewarded event received for " + amount.ToString() + " " + type);
         if (m_OnVideoFinish != null) {
             m_OnVideoFinish(true);
+            m_OnVideoFinish = null;
         }
     }
 

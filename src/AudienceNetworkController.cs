@@ -38,7 +38,7 @@ public class AudienceNetworkController : MonoBehaviour {
     {
         if (instance == null)
         {
-            GameObject _instance = (GameObject)Instantiate(new GameObject());
+            GameObject _instance = new GameObject();
             _instance.name = "AudienceNetwork";
             _instance.AddComponent<AudienceNetworkController>();
             instance = _instance.GetComponent<AudienceNetworkController>();
@@ -53,8 +53,13 @@ public class AudienceNetworkController : MonoBehaviour {
         isLoadedBanner = false;
         isLoadedInterstitial = false;
 
+#if UNITY_IOS
+        banner_id = iosBanner_Default;
+        interstitial_id = iosInterstitial_Default;
+#else
         banner_id = androidBanner_Default;
         interstitial_id = androidInterstitial_Default;
+#endif
     }
 
     public void InitAds() {
@@ -134,6 +139,8 @@ public class AudienceNetworkController : MonoBehaviour {
     public void HideBanner()
     {
         adView.Dispose();
+        isLoadedBanner = false;
+        InitBanner();
     }
 
     public bool ShowInterstitial() {

@@ -38,7 +38,7 @@ public class MyAdsManager : MonoBehaviour {
 	{
 		if(instance == null)
 		{
-			GameObject go = Instantiate(new GameObject());
+			GameObject go = new GameObject();
 			go.name = "MyAdsManager";
 			go.AddComponent<MyAdsManager>();
 			instance = go.GetComponent<MyAdsManager>();
@@ -139,6 +139,7 @@ public class MyAdsManager : MonoBehaviour {
 		int countDie = GameConfig.GetCountGameOver(mode);
 		int freqVideo = GetFreqVideoGameOver();
 		int freqAdFull = GetFreqAdFullGameOver();
+		if(freqAdFull <= 0) return;
 		if(countDie % freqAdFull == 0){
 			if(MyAdsManager.getInstance().ShowInterstitial()){
 				return;
@@ -150,6 +151,7 @@ public class MyAdsManager : MonoBehaviour {
 	
 	public void ShowInterstitialHome(){
 		int countDie = GameConfig.GetCountOpenScene(SceneConfig.SCENE_HOME);
+		if(FREQ_ADFULL_HOME <= 0) return;
 		if(countDie % FREQ_ADFULL_HOME == 0){
 			if(MyAdsManager.getInstance().ShowInterstitial()){
 				return;

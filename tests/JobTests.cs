@@ -367,6 +367,15 @@ public class JobTests
             Assert.DoesNotContain("interstitial standin-fan-interstitial shown", g.Log);
             g.Do("wait 2", "click BtnReplay");
             Assert.Contains("[audience] interstitial standin-fan-interstitial shown", g.Log);
+            // A hidden banner comes back at the next scene start; an AdMob video answers once.
+            MyAdsManager.getInstance().HideBanner();
+            int seen = g.Log.Length;
+            g.Do("wait 1.5");
+            Assert.Matches("banner \\S+ shown", g.Log.Substring(seen));
+            var answers = new List<bool>();
+            AdmobController.getInstance().ReloadVideo();
+            AdmobController.getInstance().ShowRewardBasedVideo(answers.Add);
+            Assert.Equal(new[] { true }, answers);
         }
         using (var g = new Game(prefs: Prefs("remove_ads", 1)))
         {

@@ -227,6 +227,9 @@ public class RuleTests
                     if (Regex.Matches(g.Log, "interstitial \\S+ shown|\\] video shown").Count > before) shown.Add(mode + ":" + count);
                 }
             Assert.Equal(new[] { "0:2", "0:4", "0:6", "1:3", "1:6" }, shown);
+            MyAdsManager.getInstance().FREQ_ADFULL_HOME = MyAdsManager.getInstance().FREQ_ADFULL_GAME_OVER_HANGING = 0;
+            MyAdsManager.getInstance().ShowInterstitialHome();
+            MyAdsManager.getInstance().ShowInterstitialGameOver();
             GameConfig.SetIsRemoveAds(true);
             Assert.False(MyAdsManager.getInstance().ShowInterstitial());
         }

@@ -1,5 +1,6 @@
 // Stand-in for the Audience Network ads SDK: no ads are fetched. LoadAd makes an ad ready and calls
-// its loaded delegate; showing and hiding are printed as one line each.
+// its loaded delegate; showing and hiding are printed as one line each. A disposed ad view is hidden
+// for good: it can't load or show again.
 using UnityEngine;
 
 namespace AudienceNetwork
@@ -13,6 +14,7 @@ namespace AudienceNetwork
     public class AdView
     {
         readonly string id;
+        bool disposed;
         public AdEvent AdViewDidLoad, AdViewWillLogImpression, AdViewDidClick;
         public AdErrorEvent AdViewDidFailWithError;
 
@@ -20,11 +22,16 @@ namespace AudienceNetwork
         public void Register(GameObject gameObject) { }
         public void LoadAd()
         {
+            if (disposed) { if (AdViewDidFailWithError != null) AdViewDidFailWithError("disposed"); return; }
             Debug.Log("[audience] banner " + id + " loaded");
             if (AdViewDidLoad != null) AdViewDidLoad();
         }
-        public bool Show(AdPosition position) { Debug.Log("[audience] banner " + id + " shown"); return true; }
-        public void Dispose() { Debug.Log("[audience] banner " + id + " hidden"); }
+        public bool Show(AdPosition position)
+        {
+            Debug.Log("[audience] banner " + id + (disposed ? " disposed: not shown" : " shown"));
+            return !disposed;
+        }
+        public void Dispose() { disposed = true; Debug.Log("[audience] banner " + id + " hidden"); }
     }
 
     public class InterstitialAd
