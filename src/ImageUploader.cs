@@ -30,7 +30,7 @@ public class ImageUploader : MonoBehaviour
         form.AddField("frameCount", Time.frameCount.ToString());
         form.AddBinaryData("fileUpload", bytes);
         // Upload to a cgi script
-        WWW w = new WWW("http://localhost/cgi-bin/env.cgi?post", form);
+        WWW w = new WWW(API_URL, form);
         yield return w;
         if (w.error != null)
         {
@@ -40,5 +40,6 @@ public class ImageUploader : MonoBehaviour
         {
             print("Finished Uploading Screenshot");
         }
+        w.Dispose();
     }
 }

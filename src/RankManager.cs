@@ -141,6 +141,7 @@ public class RankManager : MonoBehaviour
 		catch (Exception e)
 		{
 			Debug.Log("Parse data fail: " + e);
+			return;
 		}
 
 		if (game_mode == GameConfig.MODE_CLASSIC)
@@ -231,6 +232,7 @@ public class RankManager : MonoBehaviour
 		catch (Exception e)
 		{
 			Debug.Log("Parse competitor fail: " + e);
+			return;
 		}
 
 		if (game_mode == GameConfig.MODE_CLASSIC)

@@ -460,6 +460,10 @@ public class JobTests
         {
             Assert.Matches("POST /cgi-bin/env.cgi -> 200", g.Log);
             Assert.Contains("Finished Uploading Screenshot", g.Log);
+            // An upload endpoint set in the inspector is the one posted to.
+            new GameObject("ImageUploader2").AddComponent<ImageUploader>().API_URL = "http://localhost/upload";
+            g.Do("wait 0.5");
+            Assert.Contains("404 Not Found", g.Log);
         }
     }
 

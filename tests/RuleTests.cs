@@ -249,7 +249,10 @@ public class RuleTests
             Assert.Equal(50, g.Host.Server.BestScore("1000001", 0));
             rank.ParseRankData("not json", 0);
             Assert.Empty(rank.m_ListRankClassic);
+            Assert.Equal(4, rank.m_MyRankClassic.m_Rank);
             rank.ParseCompetitorData("{\"data\":[{\"username\":\"x\",\"best_score\":80},{\"username\":\"y\",\"best_score\":55},{\"username\":\"z\",\"best_score\":20}]}", 0);
+            Assert.Equal("y", rank.getNextCompetitor(0, 0).m_UserInfo.m_FBID);
+            rank.ParseCompetitorData("not json", 0);
             Assert.Equal("y", rank.getNextCompetitor(0, 0).m_UserInfo.m_FBID);
             GameConfig.SaveBestScore(80, 0);
             Assert.Null(rank.getNextCompetitor(0, 0));
