@@ -93,6 +93,7 @@ public class APIConfig : MonoBehaviour {
 				}
 			}
 		}
+		uwr.Dispose();
 	}
 
 	public void LoadRank(int game_mode, Action<RequestResult> callback) {
@@ -111,7 +112,7 @@ public class APIConfig : MonoBehaviour {
 		Debug.Log("Get score: " + requestParams);
 		UnityWebRequest uwr = UnityWebRequest.Post(API_GET_RANK, form);
 		yield return uwr.SendWebRequest();
-		if (uwr.isNetworkError) {
+		if (uwr.isNetworkError || uwr.isHttpError) {
 			if (callback != null) {
 				callback(new RequestResult(false, uwr.error));
 			}
@@ -122,6 +123,7 @@ public class APIConfig : MonoBehaviour {
 				callback(new RequestResult(true, responseData));
 			}
 		}
+		uwr.Dispose();
 	}
 
 	public void PostScore(int game_mode, int score, List<string> listCompetitor, Action<RequestResult> callback) {
@@ -152,7 +154,7 @@ public class APIConfig : MonoBehaviour {
 		Debug.Log("Post score: " + requestParams);
 		UnityWebRequest uwr = UnityWebRequest.Post(API_POST_SCORE, form);
 		yield return uwr.SendWebRequest();
-		if (uwr.isNetworkError) {
+		if (uwr.isNetworkError || uwr.isHttpError) {
 			if (callback != null) {
 				callback(new RequestResult(false, uwr.error));
 			}
@@ -163,6 +165,7 @@ public class APIConfig : MonoBehaviour {
 				callback(new RequestResult(true, responseData));
 			}
 		}
+		uwr.Dispose();
 	}
 
 	public void RequestCompetitor(int score, float score_average, int game_mode, Action<RequestResult> callback) {
@@ -177,13 +180,13 @@ public class APIConfig : MonoBehaviour {
 		form.AddField("game_mode", game_mode);
 		form.AddField("game_type", 0);
 		form.AddField("score", score);
-		form.AddField("score_average", "" + score_average);
+		form.AddField("score_average", score_average.ToString(System.Globalization.CultureInfo.InvariantCulture));
 		form.AddField("language", Application.systemLanguage.ToString());
 		string requestParams = System.Text.Encoding.UTF8.GetString(form.data);
 		Debug.Log("Request Next Competitor: " + requestParams);
 		UnityWebRequest uwr = UnityWebRequest.Post(API_GET_COMPETITOR, form);
 		yield return uwr.SendWebRequest();
-		if (uwr.isNetworkError) {
+		if (uwr.isNetworkError || uwr.isHttpError) {
 			if (callback != null) {
 				callback(new RequestResult(false, uwr.error));
 			}
@@ -194,6 +197,7 @@ public class APIConfig : MonoBehaviour {
 				callback(new RequestResult(true, responseData));
 			}
 		}
+		uwr.Dispose();
 	}
 
 	public void RequestGetUserCoin(Action<RequestResult> callback) {
@@ -308,7 +312,7 @@ public class APIConfig : MonoBehaviour {
 		Debug.Log("URL: " + API_GET_USER_DATA);
 		UnityWebRequest uwr = UnityWebRequest.Post(API_GET_USER_DATA, form);
 		yield return uwr.SendWebRequest();
-		if (uwr.isNetworkError) {
+		if (uwr.isNetworkError || uwr.isHttpError) {
 			Debug.Log("User data Error While Sending: " + uwr.error);
 			if (callback != null) {
 				callback(new RequestResult(false, uwr.error));
@@ -321,6 +325,7 @@ public class APIConfig : MonoBehaviour {
 				callback(new RequestResult(true, responseData));
 			}
 		}
+		uwr.Dispose();
 	}
 
 	IEnumerator DoRequestSetUserData(string key, string value, Action<RequestResult> callback) {
@@ -340,7 +345,7 @@ public class APIConfig : MonoBehaviour {
 		Debug.Log("URL: " + API_SET_USER_DATA);
 		UnityWebRequest uwr = UnityWebRequest.Post(API_SET_USER_DATA, form);
 		yield return uwr.SendWebRequest();
-		if (uwr.isNetworkError) {
+		if (uwr.isNetworkError || uwr.isHttpError) {
 			Debug.Log("User data Error While Sending: " + uwr.error);
 			if (callback != null) {
 				callback(new RequestResult(false, uwr.error));
@@ -353,6 +358,7 @@ public class APIConfig : MonoBehaviour {
 				callback(new RequestResult(true, responseData));
 			}
 		}
+		uwr.Dispose();
 	}
 
 	public void RequestAdConfig(Action<RequestResult> callback) {
@@ -370,7 +376,7 @@ public class APIConfig : MonoBehaviour {
 		Debug.Log("Admob Get ad config: " + requestParams);
 		UnityWebRequest uwr = UnityWebRequest.Post(API_GET_AD_CONFIG, form);
 		yield return uwr.SendWebRequest();
-		if (uwr.isNetworkError) {
+		if (uwr.isNetworkError || uwr.isHttpError) {
 			Debug.Log("Admob Error While Sending: " + uwr.error);
 			if (callback != null) {
 				callback(new RequestResult(false, uwr.error));
@@ -383,6 +389,7 @@ public class APIConfig : MonoBehaviour {
 				callback(new RequestResult(true, responseData));
 			}
 		}
+		uwr.Dispose();
 	}
 
 	public void RequestBaseConfig(Action<RequestResult> callback) {
@@ -400,7 +407,7 @@ public class APIConfig : MonoBehaviour {
 		Debug.Log("Get base config: " + requestParams);
 		UnityWebRequest uwr = UnityWebRequest.Post(API_GET_BASE_CONFIG, form);
 		yield return uwr.SendWebRequest();
-		if (uwr.isNetworkError) {
+		if (uwr.isNetworkError || uwr.isHttpError) {
 			Debug.Log("Base config Error While Sending: " + uwr.error);
 			if (callback != null) {
 				callback(new RequestResult(false, uwr.error));
@@ -413,6 +420,7 @@ public class APIConfig : MonoBehaviour {
 				callback(new RequestResult(true, responseData));
 			}
 		}
+		uwr.Dispose();
 	}
 
 }

@@ -27,7 +27,7 @@ public class MyFacebookUtil : MonoBehaviour {
 	{
 		if(instance == null)
 		{
-			GameObject go = Instantiate(new GameObject());
+			GameObject go = new GameObject();
 			go.name = "MyFacebookUtil";
 			go.AddComponent<MyFacebookUtil>();
 			instance = go.GetComponent<MyFacebookUtil>();

@@ -30,7 +30,7 @@ public class MyTracker : MonoBehaviour {
 	{
 		if(instance == null)
 		{
-			GameObject go = Instantiate(new GameObject());
+			GameObject go = new GameObject();
 			go.name = "MyTracker";
 			go.AddComponent<MyTracker>();
 			instance = go.GetComponent<MyTracker>();
