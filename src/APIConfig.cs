@@ -34,7 +34,7 @@ public class APIConfig : MonoBehaviour {
 
 	public static APIConfig getInstance() {
 		if (instance == null) {
-			GameObject go = Instantiate(new GameObject());
+			GameObject go = new GameObject();
 			go.name = "APIConfig";
 			go.AddComponent<APIConfig>();
 			instance = go.GetComponent<APIConfig>();

@@ -33,7 +33,7 @@ public class RankManager : MonoBehaviour
 		GameObject new_obj;
 		if (instance == null)
 		{
-			new_obj = Instantiate(new GameObject());
+			new_obj = new GameObject();
 			new_obj.name = "RankManager";
 			new_obj.AddComponent<RankManager>();
 			instance = new_obj.GetComponent<RankManager>();
