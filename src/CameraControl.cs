@@ -131,7 +131,7 @@ public class CameraControl : MonoBehaviour
 
     private void DetermineNextShakePosition()
     {
-        _nextShakePosition = new Vector3(Random.Range(-_shakeIntensity, _shakeIntensity), Random.Range(-_shakeIntensity, _shakeIntensity), ShakeAxis.localPosition.z);
+        _nextShakePosition = new Vector3(_baseX + Random.Range(-_shakeIntensity, _shakeIntensity), _baseY + Random.Range(-_shakeIntensity, _shakeIntensity), ShakeAxis.localPosition.z);
     }
 
     #endregion

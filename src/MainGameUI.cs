@@ -131,6 +131,7 @@ public class MainGameUI : MonoBehaviour
         m_Reward = 0;
         m_CountReward = 0;
         m_ListDefeatedCompetitor = new List<string>();
+        m_OldBestScore = GameConfig.GetBestScoreCurrentMode();
     }
 
     private void OnLoginFBSuccess(FBUserInfo fbUserInfo)
@@ -459,22 +460,21 @@ public class MainGameUI : MonoBehaviour
         m_AnimGameOver.Play("GameOver_Show");
         m_LbGameOverGuide.gameObject.SetActive(false);
         m_LayoutBtns.gameObject.SetActive(false);
-        m_OldBestScore = GameConfig.GetBestScore(ApplicationConfig.getInstance().m_GameMode);
         m_LbScoreGameOverBest.text = "BEST " + m_OldBestScore;
         m_LbGameOver_Reward.gameObject.SetActive(m_Reward > 0);
-        if (GameConfig.SaveBestScore(m_Score, ApplicationConfig.getInstance().m_GameMode))
+        if (GameConfig.SaveBestScore(m_Score, ApplicationConfig.getInstance().m_GameMode) || m_Score > m_OldBestScore)
         {
             if (MyFacebookUtil.GetFBUserInfo().m_FBID.Equals(string.Empty)
                 && m_OldBestScore > 0
                 && m_Score >= ApplicationConfig.getInstance().ScoreShowLogin()
-                && UnityEngine.Random.Range(1, 2) % 2 == 1)
+                && UnityEngine.Random.Range(1, 3) % 2 == 1)
             {
                 ShowPopupLoginFB();
             }
             else
             {
                 m_IsNewRecord = true;
-                List<string> list = new List<string>();
+                List<string> list = m_ListDefeatedCompetitor;
                 RankManager.getInstance().PostScore(ApplicationConfig.getInstance().m_GameMode, m_Score, list);
             }
         }

@@ -183,12 +183,11 @@ public class MyPopup : MonoBehaviour
     public void OnClickCenter()
     {
         SoundManager.getInstance().PlaySound(SoundManager.getInstance().sfxClick, false, 1f);
+        HidePopup();
         if (m_OnClickBtnCenter != null)
         {
             m_OnClickBtnCenter();
         }
-
-        HidePopup();
     }
 
     public void OnClickRight()
@@ -212,6 +211,7 @@ public class MyPopup : MonoBehaviour
     private void AnimShow()
     {
         this.CancelInvoke("AnimHideComplete");
+        this.CancelInvoke("EndFakeProgress");
         m_PopupBG.gameObject.SetActive(true);
         iTween.FadeTo(m_PopupBG.gameObject, 0f, 0f);
         iTween.FadeTo(m_PopupBG.gameObject, 200f / 255, 0.5f);

@@ -28,6 +28,7 @@ public class PopupSkinOffer : MonoBehaviour
     private static PopupSkinOffer instance;
 
     public Action m_OnRedirect;
+    private Action<FBUserInfo> m_OnLoginFB;
 
     /// <summary>
     /// Keeps the first copy, marked to survive scene loads, and destroys any later ones.
@@ -140,6 +141,7 @@ public class PopupSkinOffer : MonoBehaviour
     {
         m_LayoutBG.gameObject.SetActive(false);
         m_PopupBG.gameObject.SetActive(false);
+        MyFacebookUtil.getInstance().OnLoginSuccess -= m_OnLoginFB;
     }
 
     public void OnClickClose()
@@ -232,8 +234,9 @@ public class PopupSkinOffer : MonoBehaviour
                     // This handler is subscribed before DoLoginFB, so it is in place when login
                     // completes. It never buys the skin. If the account already owns the skin it
                     // makes it current, and otherwise it only closes the loading popup and leaves
-                    // the offer open.
-                    MyFacebookUtil.getInstance().OnLoginSuccess += delegate (FBUserInfo user)
+                    // the offer open. It is subscribed once and removed when the offer hides.
+                    MyFacebookUtil.getInstance().OnLoginSuccess -= m_OnLoginFB;
+                    m_OnLoginFB = delegate (FBUserInfo user)
                     {
                         MyPopup.getInstance().ShowPopupLoading("Waiting...", false, 2.0f);
                         if (BallSkinManager.IsUnlockSkin(m_SkinOffer.m_SkinName))
@@ -256,6 +259,7 @@ public class PopupSkinOffer : MonoBehaviour
                             MyPopup.getInstance().HidePopup();
                         }
                     };
+                    MyFacebookUtil.getInstance().OnLoginSuccess += m_OnLoginFB;
                     MyPopup.getInstance().ShowPopupLoading("Waiting...", false, 2.0f);
                     MyFacebookUtil.getInstance().DoLoginFB();
                 });

@@ -93,6 +93,8 @@ public class SceneChallengeHange : MyScene
 
         m_Score = 0;
         m_CountTryAgain = 0;
+        m_PerfectCount = 0;
+        m_CountCombo = 0;
         m_Direct = BallController.MOVE_RIGHT;
         m_CanPlay = true;
         UpdateScore(0);

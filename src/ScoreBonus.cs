@@ -33,6 +33,7 @@ public class ScoreBonus : MonoBehaviour
 		{
 			this.gameObject.SetActive(true);
 		}
+		this.CancelInvoke("OnAnimFinish");
 		this.m_Score = score;
 
 		m_LbScore.text = "+" + m_Score;

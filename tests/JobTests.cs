@@ -279,6 +279,7 @@ public class JobTests
         using (var g = new Game(prefs: Prefs("best_0", 6), settings: new Dictionary<string, string> { { "GAME_SERVER_CONFIG", Game.ConfigFile(
             "{\"score_show_rate\":{\"drop\":100,\"jump\":150},\"score_show_login\":{\"drop\":5,\"jump\":5},\"coin_show_x4\":{\"drop\":50,\"jump\":100},\"gameover_show_skin_offer\":5}") } }))
         {
+            Random.InitState(3); // a seed under which the even chance of the login offer comes up
             g.GameOver(8, 13, 13);
             string screen = g.Screen;
             Assert.Contains("LbTitle \"NEW RECORD\"", screen);
@@ -293,6 +294,9 @@ public class JobTests
             g.Do("wait 1.1");
             Assert.True(ended);
             Assert.DoesNotContain("MyPopup/PopupBG", g.Screen);
+            MyPopup.getInstance().ShowPopupMsg("A", "B", () => MyPopup.getInstance().ShowPopupLoading("Next"));
+            g.Do("click BtnPopupCenter", "wait 0.1");
+            Assert.Contains("LbMsgLoading \"Next\"", g.Screen);
         }
     }
 
@@ -404,7 +408,9 @@ public class JobTests
             string screen = g.Screen;
             Assert.Contains("Competitor/LbUserName \"Nina Rossi\"", screen);
             Assert.DoesNotContain("ImgDefeated", screen);
-            g.Do("wait 9.2", "click BtnUserLoginFB", "wait 0.5");
+            g.Do("wait 9.2");
+            Assert.Contains("Post score: username=&avatar_url=&fullname=&best_score=6&", g.Log);
+            g.Do("click BtnUserLoginFB", "wait 0.5");
             Assert.Contains("username=1000001&avatar_url=http://graph.facebook.com/1000001/picture?type=square&height=128&width=128&fullname=Test Player&best_score=6", g.Log.Replace("%3A", ":").Replace("%2F", "/").Replace("%3F", "?").Replace("%3D", "=").Replace("%26", "&").Replace("%20", " "));
             Assert.Contains("competitors=%5B%221012%22%5D", g.Log);
             Assert.Equal(6, g.Host.Server.BestScore("1000001", 0));

@@ -36,6 +36,11 @@ public class RuleTests
                 bonuses.Add(Bonus(g, speed));
             }
             Assert.Equal(new[] { "2", "4", "5", "1" }, bonuses);
+            // A miss ends the streak: after a revive a perfect scores 2 again.
+            g.Do("tap");
+            Bonus(g, "13");
+            g.Do("tap", "wait 8.1", "click BtnSaveByAd", "wait 2", "tap");
+            Assert.Equal("2", Bonus(g, "13"));
         }
     }
 
@@ -177,6 +182,14 @@ public class RuleTests
             g.Do("click BtnPopupLeft", "wait 1");
             Assert.DoesNotContain("LbMsg", g.Screen);
             Assert.Contains("ImgOfferSkin", g.Screen);
+            // The offer's login handler goes with the offer: a later login elsewhere leaves the skin alone.
+            System.Environment.SetEnvironmentVariable("GAME_FB_LOGIN", "fail");
+            g.Do("click BtnOfferUnlockCoin", "click BtnPopupRight", "wait 2.5", "click BtnOfferClose", "wait 1");
+            System.Environment.SetEnvironmentVariable("GAME_FB_LOGIN", null);
+            BallSkinManager.UnlockSkin(PopupSkinOffer.getInstance().m_SkinOffer.m_SkinName);
+            g.Do("tap", "dunk 8", "wait 9.2", "wait 2.5", "click BtnUserLoginFB", "wait 0.5");
+            Assert.True(MyFacebookUtil.IsLoginFB());
+            Assert.Equal("default", BallSkinManager.GetCurrentSkin());
         }
     }
 

@@ -1,5 +1,6 @@
 // Stand-in for the engine's value types and math helpers (UnityEngine.Vector2, Vector3, Quaternion,
-// Color, Color32, Rect, Mathf, Random): plain structs with the members the scripts call.
+// Color, Color32, Rect, Mathf, Random): plain structs with the members the scripts call, and Random's
+// seeding (InitState), which the tests use.
 using System;
 using System.Globalization;
 
@@ -99,7 +100,8 @@ namespace UnityEngine
 
     public static class Random
     {
-        static readonly System.Random rng = new System.Random();
+        static System.Random rng = new System.Random();
+        public static void InitState(int seed) { rng = new System.Random(seed); }
         // The int form excludes max, the float form includes it, as in the engine.
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
         public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
