@@ -63,7 +63,7 @@ public class BallController : MonoBehaviour {
                 Destroy(ch.gameObject);
             }
 
-            GameObject skin = (GameObject)Instantiate(ballSkin);
+            GameObject skin = Instantiate(ballSkin);
             skin.transform.SetParent(gameObject.transform);
             skin.transform.localPosition = Vector3.zero;
             m_BallEffect = skin.GetComponentInChildren<BallEffect>();
@@ -71,7 +71,7 @@ public class BallController : MonoBehaviour {
             if (m_BallSkin != null) {
                 m_SkinColor = m_BallSkin.m_Color;
             }
-            SpriteRenderer[] spr = (skin.gameObject).GetComponentsInChildren<SpriteRenderer>();
+            SpriteRenderer[] spr = skin.gameObject.GetComponentsInChildren<SpriteRenderer>();
             foreach (SpriteRenderer sprite in spr) {
                 if (sprite.gameObject.name.Equals("sprBall")) {
                     sprite.enabled = false;
@@ -97,7 +97,7 @@ public class BallController : MonoBehaviour {
 
     public void LoadBallShadow() {
         if (m_BallShadow == null) {
-            m_BallShadow = ((GameObject)Instantiate(m_PrefBallShadow)).GetComponent<BallShadow>();
+            m_BallShadow = Instantiate(m_PrefBallShadow).GetComponent<BallShadow>();
         }
 
         float groundY = m_BallShadow.transform.position.y;
