@@ -48,10 +48,10 @@ public class AdmobController : MonoBehaviour
     {
         if (instance == null)
         {
-            GameObject _instance = new GameObject();
-            _instance.name = "Admob";
-            _instance.AddComponent<AdmobController>();
-            instance = _instance.GetComponent<AdmobController>();
+            GameObject go = new GameObject();
+            go.name = "Admob";
+            go.AddComponent<AdmobController>();
+            instance = go.GetComponent<AdmobController>();
         }
 
         return instance;

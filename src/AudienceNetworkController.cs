@@ -38,10 +38,10 @@ public class AudienceNetworkController : MonoBehaviour {
     {
         if (instance == null)
         {
-            GameObject _instance = new GameObject();
-            _instance.name = "AudienceNetwork";
-            _instance.AddComponent<AudienceNetworkController>();
-            instance = _instance.GetComponent<AudienceNetworkController>();
+            GameObject go = new GameObject();
+            go.name = "AudienceNetwork";
+            go.AddComponent<AudienceNetworkController>();
+            instance = go.GetComponent<AudienceNetworkController>();
         }
 
         return instance;
@@ -69,8 +69,7 @@ public class AudienceNetworkController : MonoBehaviour {
 
     void InitBanner()
     {
-        var _adView = new AdView(banner_id, AdSize.BANNER_HEIGHT_50);
-        adView = _adView;
+        adView = new AdView(banner_id, AdSize.BANNER_HEIGHT_50);
 
         // Register the ad view for game object:
         // (it will stay in sync with the RectTransform)
@@ -84,16 +83,16 @@ public class AudienceNetworkController : MonoBehaviour {
             isLoadedBanner = true;
             MyAdsManager.getInstance().ShowBanner();
         });
-        _adView.AdViewDidFailWithError = (delegate(string error)
+        adView.AdViewDidFailWithError = (delegate(string error)
         {
             Debug.Log("Ad view failed to load with error: " + error);
             isLoadedBanner = false;
         });
-        _adView.AdViewWillLogImpression = (delegate()
+        adView.AdViewWillLogImpression = (delegate()
         {
             Debug.Log("Ad view logged impression.");
         });
-        _adView.AdViewDidClick = (delegate()
+        adView.AdViewDidClick = (delegate()
         {
             Debug.Log("Ad view clicked.");
         });
@@ -101,8 +100,7 @@ public class AudienceNetworkController : MonoBehaviour {
 
     void InitInterstitial()
     {
-        var _interstitialAd = new InterstitialAd(interstitial_id);
-        interstitialAd = _interstitialAd;
+        interstitialAd = new InterstitialAd(interstitial_id);
 
         // Register the ad for game object.
         interstitialAd.Register(gameObject);
@@ -116,15 +114,15 @@ public class AudienceNetworkController : MonoBehaviour {
 
             // Now you can call Show() later on.
         });
-        _interstitialAd.InterstitialAdDidFailWithError = (delegate(string error)
+        interstitialAd.InterstitialAdDidFailWithError = (delegate(string error)
         {
             Debug.Log("Interstitial ad failed to load with error: " + error);
         });
-        _interstitialAd.InterstitialAdWillLogImpression = (delegate()
+        interstitialAd.InterstitialAdWillLogImpression = (delegate()
         {
             Debug.Log("Interstitial ad logged impression.");
         });
-        _interstitialAd.InterstitialAdDidClick = (delegate()
+        interstitialAd.InterstitialAdDidClick = (delegate()
         {
             Debug.Log("Interstitial ad clicked.");
         });

@@ -474,8 +474,7 @@ public class MainGameUI : MonoBehaviour
             else
             {
                 m_IsNewRecord = true;
-                List<string> list = m_ListDefeatedCompetitor;
-                RankManager.getInstance().PostScore(ApplicationConfig.getInstance().m_GameMode, m_Score, list);
+                RankManager.getInstance().PostScore(ApplicationConfig.getInstance().m_GameMode, m_Score, m_ListDefeatedCompetitor);
             }
         }
 

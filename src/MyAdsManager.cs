@@ -104,9 +104,6 @@ public class MyAdsManager : MonoBehaviour {
 			FREQ_VIDEO_HOME = nodeConfig["freq_ad_video"]["home"].AsInt;
 			FREQ_VIDEO_GAME_OVER_CLASSIC = nodeConfig["freq_ad_video"]["classic"].AsInt;
 			FREQ_VIDEO_GAME_OVER_HANGING = nodeConfig["freq_ad_video"]["hanging"].AsInt;
-			
-			bool isShowAds = nodeConfig["admob_enable"].AsInt > 0;
-			
 		}catch(System.Exception){
 			Debug.Log("Parse ad config fail");
 		}
@@ -137,7 +134,6 @@ public class MyAdsManager : MonoBehaviour {
 	public void ShowInterstitialGameOver(){
 		int mode = ApplicationConfig.getInstance().m_GameMode;
 		int countDie = GameConfig.GetCountGameOver(mode);
-		int freqVideo = GetFreqVideoGameOver();
 		int freqAdFull = GetFreqAdFullGameOver();
 		if(freqAdFull <= 0) return;
 		if(countDie % freqAdFull == 0){

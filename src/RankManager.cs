@@ -30,13 +30,12 @@ public class RankManager : MonoBehaviour
 
 	public static RankManager getInstance()
 	{
-		GameObject new_obj;
 		if (instance == null)
 		{
-			new_obj = new GameObject();
-			new_obj.name = "RankManager";
-			new_obj.AddComponent<RankManager>();
-			instance = new_obj.GetComponent<RankManager>();
+			GameObject go = new GameObject();
+			go.name = "RankManager";
+			go.AddComponent<RankManager>();
+			instance = go.GetComponent<RankManager>();
 		}
 		return instance;
 	}

@@ -259,8 +259,7 @@ public class SceneChallengeHange : MyScene
     public void NextHangingBall()
     {
 
-        var mCurrentHangingBall = m_CurrentHangingBall;
-        Destroy(mCurrentHangingBall, 5.5f);
+        Destroy(m_CurrentHangingBall, 5.5f);
 
         if (m_CurrentBall != null)
         {
