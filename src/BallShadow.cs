@@ -14,10 +14,10 @@ public class BallShadow : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-        UpdatePostion();
+        UpdatePosition();
     }
 
-    void UpdatePostion() {
+    void UpdatePosition() {
         if (m_Ball == null) {
             return;
         }

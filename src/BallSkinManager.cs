@@ -83,20 +83,20 @@ public class BallSkinManager : MonoBehaviour {
         return PlayerPrefs.GetInt("unlock_" + name, 0) > 0 ? true : false;
     }
 
-    public static void UnlockSkin(string name, bool unclock = true) {
-        PlayerPrefs.SetInt("unlock_" + name, unclock ? 1 : 0);
+    public static void UnlockSkin(string name, bool unlock = true) {
+        PlayerPrefs.SetInt("unlock_" + name, unlock ? 1 : 0);
         PlayerPrefs.Save();
     }
 
     public static int CountAdsUnlockSkin(string name) {
-        int count = GetCountAdsUnclockSkin(name);
+        int count = GetCountAdsUnlockSkin(name);
         count++;
         PlayerPrefs.SetInt("ads_to_unlock_" + name, count);
         PlayerPrefs.Save();
         return count;
     }
 
-    public static int GetCountAdsUnclockSkin(string name) {
+    public static int GetCountAdsUnlockSkin(string name) {
         return PlayerPrefs.GetInt("ads_to_unlock_" + name, 0);
     }
 

@@ -180,7 +180,7 @@ public class SceneSkin : MyScene, IOnSkinChoose
             m_BtnUnlockCoin.gameObject.SetActive(m_CurrentSkinChoose.m_BallSkin.m_PriceCoin > 0);
             m_LbPriceUnlock.text = string.Empty + m_CurrentSkinChoose.m_BallSkin.m_PriceCoin;
             // Shows the ad views made against the ad price, e.g. 2/5.
-            m_LbCountAdsView.text = string.Empty + BallSkinManager.GetCountAdsUnclockSkin(m_CurrentSkinChoose.m_BallSkin.m_SkinName) + "/" + m_CurrentSkinChoose.m_BallSkin.m_PriceAds;
+            m_LbCountAdsView.text = string.Empty + BallSkinManager.GetCountAdsUnlockSkin(m_CurrentSkinChoose.m_BallSkin.m_SkinName) + "/" + m_CurrentSkinChoose.m_BallSkin.m_PriceAds;
         }
         UpdateBallSkin();
     }
@@ -345,17 +345,17 @@ public class SceneSkin : MyScene, IOnSkinChoose
     public void OnScrollEndDrag()
     {
         m_IsDragging = false;
-        ItemSkinController closedItem = listSkins[0];
+        ItemSkinController closestItem = listSkins[0];
         foreach (ItemSkinController skin in listSkins)
         {
             // Picks the item nearest the screen centre; because of <=, a tie goes to the later
             // item in the list.
-            if (Mathf.Abs(skin.transform.position.x - m_ScreenCenter) <= Mathf.Abs(closedItem.transform.position.x - m_ScreenCenter))
+            if (Mathf.Abs(skin.transform.position.x - m_ScreenCenter) <= Mathf.Abs(closestItem.transform.position.x - m_ScreenCenter))
             {
-                closedItem = skin;
+                closestItem = skin;
             }
         }
-        OnSkinChoose(closedItem);
+        OnSkinChoose(closestItem);
     }
 
 	public void OnWatchVideoSuccess()
