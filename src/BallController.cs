@@ -35,11 +35,11 @@ public class BallController : MonoBehaviour {
         LoadBallShadow();
         LoadBallSkin();
 
-        float angle = Mathf.Cos(m_AngleJump * Mathf.Deg2Rad);
-        float angle2 = Mathf.Sin(m_AngleJump * Mathf.Deg2Rad);
+        float cos = Mathf.Cos(m_AngleJump * Mathf.Deg2Rad);
+        float sin = Mathf.Sin(m_AngleJump * Mathf.Deg2Rad);
 
-        V_LEFT = new Vector2(angle * m_Direct, angle2).normalized * m_SpeedJump;
-        V_RIGHT = new Vector2(angle * m_Direct, angle2).normalized * m_SpeedJump;
+        V_LEFT = new Vector2(cos * m_Direct, sin).normalized * m_SpeedJump;
+        V_RIGHT = new Vector2(cos * m_Direct, sin).normalized * m_SpeedJump;
     }
 
     public void LoadBallSkin() {
@@ -131,10 +131,10 @@ public class BallController : MonoBehaviour {
         if (!m_CanControll) {
             return;
         }
-        float angle = Mathf.Cos(m_AngleJump * Mathf.Deg2Rad);
-        float angle2 = Mathf.Sin(m_AngleJump * Mathf.Deg2Rad);
+        float cos = Mathf.Cos(m_AngleJump * Mathf.Deg2Rad);
+        float sin = Mathf.Sin(m_AngleJump * Mathf.Deg2Rad);
 
-        m_RigidBody.velocity = new Vector2(angle * m_Direct, angle2).normalized * m_SpeedJump;
+        m_RigidBody.velocity = new Vector2(cos * m_Direct, sin).normalized * m_SpeedJump;
 
         if (m_JumpTrail != null ) {
             m_JumpTrail.Play();
@@ -148,10 +148,10 @@ public class BallController : MonoBehaviour {
     }
 
     public void DoJumpUp() {
-        float angle = Mathf.Cos(90 * Mathf.Deg2Rad);
-        float angle2 = Mathf.Sin(90 * Mathf.Deg2Rad);
+        float cos = Mathf.Cos(90 * Mathf.Deg2Rad);
+        float sin = Mathf.Sin(90 * Mathf.Deg2Rad);
 
-        m_RigidBody.velocity = new Vector2(angle * m_Direct, angle2).normalized * m_SpeedJump;
+        m_RigidBody.velocity = new Vector2(cos * m_Direct, sin).normalized * m_SpeedJump;
 
         if (m_JumpTrail != null) {
             m_JumpTrail.Play();

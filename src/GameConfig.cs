@@ -31,16 +31,16 @@ public class GameConfig {
 	}
 
 	public static bool GetVibrateOn() {
-		int soundCode = PlayerPrefs.GetInt("vibrate", 1);
-		return soundCode > 0;
+		int vibrateCode = PlayerPrefs.GetInt("vibrate", 1);
+		return vibrateCode > 0;
 	}
 
 	public static void SetVibrateOn(bool isOn) {
-		int soundCode = 0;
+		int vibrateCode = 0;
 		if (isOn == true) {
-			soundCode = 1;
+			vibrateCode = 1;
 		}
-		PlayerPrefs.SetInt("vibrate", soundCode);
+		PlayerPrefs.SetInt("vibrate", vibrateCode);
 		PlayerPrefs.Save();
 	}
 
@@ -126,8 +126,8 @@ public class GameConfig {
 	}
 
 	public static float GetScoreAverage(int game_mode) {
-		float bestScore = PlayerPrefs.GetFloat("average_" + game_mode, 0);
-		return bestScore;
+		float average = PlayerPrefs.GetFloat("average_" + game_mode, 0);
+		return average;
 	}
 
 	public static float SaveScoreAverage(int game_mode, int score) {

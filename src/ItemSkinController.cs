@@ -65,10 +65,10 @@ public class ItemSkinController : MonoBehaviour {
 
     public void ScaleSkinImage(float percent)
     {
-        float minScale = 1.5f;
+        float maxScale = 1.5f;
         float normalScale = 1.0f;
 
-        float scale = normalScale + (minScale - normalScale) * percent / 100.0f;
+        float scale = normalScale + (maxScale - normalScale) * percent / 100.0f;
         if (scale < normalScale)
         {
             scale = normalScale;

@@ -138,15 +138,15 @@ public class MainGameUI : MonoBehaviour
     {
         MyPopup.getInstance().ShowPopupLoading("Thanks for your logging !", true, 2);
 
-        var oldBestScore = GameConfig.GetBestScoreCurrentMode();
+        var bestScore = GameConfig.GetBestScoreCurrentMode();
         if (GameConfig.SaveBestScoreCurrentMode(m_Score))
         {
-            oldBestScore = m_Score;
+            bestScore = m_Score;
             m_IsNewRecord = true;
         }
         m_UIUserInfo.UpdateAvatar();
 
-        RankManager.getInstance().PostScore(ApplicationConfig.getInstance().m_GameMode, oldBestScore, m_ListDefeatedCompetitor);
+        RankManager.getInstance().PostScore(ApplicationConfig.getInstance().m_GameMode, bestScore, m_ListDefeatedCompetitor);
     }
 
     private void OnLoginFBFail(string error)
@@ -176,9 +176,9 @@ public class MainGameUI : MonoBehaviour
             var  ballSkin = skinCurrent.GetComponentInChildren<BallSkin>();
             if (ballSkin != null)
             {
-                var colorTemp = m_SliderColorStart.a;
+                var alpha = m_SliderColorStart.a;
                 m_SliderColorStart = ballSkin.m_Color;
-                m_SliderColorStart.a = colorTemp;
+                m_SliderColorStart.a = alpha;
             }
         }
     }
@@ -281,9 +281,9 @@ public class MainGameUI : MonoBehaviour
             && (MyAdsManager.getInstance().CanShowRewardVideo() || GameConfig.GetCoin() >= GameConfig.PRICE_FOR_SAVE_LIFE);
     }
 
-    public void UpdateTimer(float m_Time, float m_MaxTime)
+    public void UpdateTimer(float time, float maxTime)
     {
-        m_SliderTimer.value = m_Time / m_MaxTime * 100;
+        m_SliderTimer.value = time / maxTime * 100;
         m_SliderProgress.color = (m_SliderTimer.value >= 20) ? m_SliderColorStart : m_SliderColorEnd;
         m_SliderTimer.gameObject.SetActive(m_SliderTimer.value < 100);
     }

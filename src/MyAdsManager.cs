@@ -112,8 +112,8 @@ public class MyAdsManager : MonoBehaviour {
 	public void OnLoadConfigFinish(){
 		string data = MyUtils.ReadStringFromFile("ad_config");
 		string md5 = MyUtils.ReadStringFromFile("ad_config_md5");
-		string encData = MyUtils.Md5Sum(data);
-		if(md5.Equals(encData)){
+		string dataMd5 = MyUtils.Md5Sum(data);
+		if(md5.Equals(dataMd5)){
 			ParseAdConfig(data);
 		}
 		InitAds();
@@ -146,13 +146,13 @@ public class MyAdsManager : MonoBehaviour {
 	}
 	
 	public void ShowInterstitialHome(){
-		int countDie = GameConfig.GetCountOpenScene(SceneConfig.SCENE_HOME);
+		int countOpenHome = GameConfig.GetCountOpenScene(SceneConfig.SCENE_HOME);
 		if(FREQ_ADFULL_HOME <= 0) return;
-		if(countDie % FREQ_ADFULL_HOME == 0){
+		if(countOpenHome % FREQ_ADFULL_HOME == 0){
 			if(MyAdsManager.getInstance().ShowInterstitial()){
 				return;
 			}
-		}else if(countDie % FREQ_ADFULL_HOME == 1){
+		}else if(countOpenHome % FREQ_ADFULL_HOME == 1){
 			CheckReloadInterstitial();
 		}
 	}

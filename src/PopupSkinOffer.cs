@@ -79,37 +79,37 @@ public class PopupSkinOffer : MonoBehaviour
         {
             // List skin can unlock UNDER current coin
             int userCoin = GameConfig.GetCoin();
-            List < BallSkin > list_1 = new List<BallSkin>();
+            List < BallSkin > affordableSkins = new List<BallSkin>();
             foreach (var skin in BallSkinManager.getInstance().m_ListSkin)
             {
                 // A price equal to the balance counts as affordable, e.g. a balance of 200 coins
                 // can buy a 200-coin skin.
                 if (skin.m_PriceCoin <= userCoin && !BallSkinManager.IsUnlockSkin(skin.m_SkinName))
                 {
-                    list_1.Add(skin);
+                    affordableSkins.Add(skin);
                 }
             }
-            if (list_1.Count > 0)
+            if (affordableSkins.Count > 0)
             {
-                int rand1 = UnityEngine.Random.Range(0, list_1.Count);
-                m_SkinOffer = list_1[rand1];
+                int affordableIndex = UnityEngine.Random.Range(0, affordableSkins.Count);
+                m_SkinOffer = affordableSkins[affordableIndex];
                 return true;
             }
         }
 
         // List all locked skins
-        List < BallSkin > list_2 = new List<BallSkin>();
+        List < BallSkin > lockedSkins = new List<BallSkin>();
         foreach (var skin in BallSkinManager.getInstance().m_ListSkin)
         {
             if (!BallSkinManager.IsUnlockSkin(skin.m_SkinName))
             {
-                list_2.Add(skin);
+                lockedSkins.Add(skin);
             }
         }
-        if (list_2.Count > 0)
+        if (lockedSkins.Count > 0)
         {
-            int rand2 = UnityEngine.Random.Range(0, list_2.Count);
-            m_SkinOffer = list_2[rand2];
+            int lockedIndex = UnityEngine.Random.Range(0, lockedSkins.Count);
+            m_SkinOffer = lockedSkins[lockedIndex];
             return true;
         }
         // Every skin is already unlocked, so there is nothing to offer.

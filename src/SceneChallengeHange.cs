@@ -196,7 +196,7 @@ public class SceneChallengeHange : MyScene
         float currentDunkPercentY = 65f;
         float fixPosX = 0;
         float rotateZ = 0;
-        bool isSmall = true;
+        bool hasBoard = true;
 
 
 
@@ -225,7 +225,7 @@ public class SceneChallengeHange : MyScene
             {
                 if (Random.Range(1, 4) >= 3)
                 {
-                    isSmall = false;
+                    hasBoard = false;
                 }
             }
             fixPosX = Random.Range(0.5f, 2.5f);
@@ -234,7 +234,7 @@ public class SceneChallengeHange : MyScene
 
         Vector3 pos = new Vector3(m_Direct * (m_Dunk_PosX - fixPosX), m_Height - m_Width * (currentDunkPercentY / 100f), 0);
        
-        dunk.SetPositionInfo(m_Direct, pos, isSmall, rotateZ);
+        dunk.SetPositionInfo(m_Direct, pos, hasBoard, rotateZ);
         dunk.SetBall(m_CurrentBall);
         dunk.Show();
         m_CurrentDunk = dunk;

@@ -247,7 +247,7 @@ public class SceneMainGame : MyScene
         float currentDunkPercentY = 65f;
         float fixPosX = 0;
         float rotateZ = 0;
-        bool isSmall = true;
+        bool hasBoard = true;
 
         if (m_Score < 15)
         {
@@ -275,7 +275,7 @@ public class SceneMainGame : MyScene
             {
                 if (Random.Range(1, 4) >= 3)
                 {
-                    isSmall = false;
+                    hasBoard = false;
                 }
             }
 
@@ -286,7 +286,7 @@ public class SceneMainGame : MyScene
 
 
         Vector3 pos = new Vector3(m_Direct * (m_Dunk_PosX - fixPosX), m_Width * (currentDunkPercentY / 100f), 0);
-        m_CurrentBasket.SetPositionInfo(m_Direct, pos, isSmall, rotateZ);
+        m_CurrentBasket.SetPositionInfo(m_Direct, pos, hasBoard, rotateZ);
         m_CurrentBasket.SetBall(m_BallController);
 
        
