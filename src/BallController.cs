@@ -16,7 +16,7 @@ public class BallController : MonoBehaviour {
 
     public float m_SpeedJump = 25f;
     public float m_AngleJump = 80f;
-    public int m_Direct = 1;
+    public int m_Direct = MOVE_RIGHT;
     public BallEffect m_BallEffect;
     public BallSkin m_BallSkin;
     public Color m_SkinColor = Color.white;

@@ -11,7 +11,7 @@ public class DunkManager : MonoBehaviour {
     public Vector3 m_DunkPosEnd;
     BallController m_BallController;
 
-    public int m_Direct = 1;
+    public int m_Direct = BallController.MOVE_RIGHT;
     float m_DeltaPos = 3f;
     float m_SpeedShow = 8f;
 
