@@ -59,15 +59,6 @@ public class MyAdsManager : MonoBehaviour {
 		}
 	}
 	
-	private int GetFreqVideoGameOver(){
-		int mode = ApplicationConfig.getInstance().m_GameMode;
-		if(mode == GameConfig.MODE_CLASSIC){
-			return FREQ_VIDEO_GAME_OVER_CLASSIC;
-		}else{
-			return FREQ_VIDEO_GAME_OVER_HANGING;
-		}
-	}
-	
 	public void RequestAdConfig(){
 		APIConfig.getInstance().RequestAdConfig(delegate(RequestResult result) {
 			if(!result.request_state){
