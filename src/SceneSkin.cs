@@ -80,7 +80,6 @@ public class SceneSkin : MyScene, IOnSkinChoose
     {
         m_FitCamera.SetupScreenAndCamera();
         float H = m_FitCamera.heightToBeSeen;
-        float W = m_FitCamera.widthToBeSeen;
         // The walls sit one unit beyond each edge of the visible area, e.g. a 6-unit-wide view
         // puts them at x = -4 and x = 4.
         m_LeftWall.transform.position = new Vector3(-m_FitCamera.widthToBeSeen / 2 - 1, 0f, 0f);
